@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using System.Web.Configuration;
 using SengGuipin;
 using SengGuipin.image;
+using image = SengGuipin.image;
 using System.IO;
 using System.Net.Mail;
 using mttShopBL;
@@ -259,7 +260,7 @@ public class conn : System.Web.UI.Page
     {
         DataTable dtb = new DataTable();
         string strWhere = "";
-        string strCond = "webTitle,IsQQ,webKey,webDescription,webBottom,webIcp,IsJifo,toMailFize,forgetPwdFize,IsMM,toMessageMail,FromEmailAddrdss,FromEMailUserName,FromEMailUserPsw,EMailServerAddress,MailServerPort,toMailFize,TempName,BuyNo,IsWate,webLogo,IsAss";
+        string strCond = "webTitle,IsQQ,webKey,webDescription,webBottom,webIcp,IsJifo,toMailFize,forgetPwdFize,IsMM,toMessageMail,FromEmailAddrdss,FromEMailUserName,FromEMailUserPsw,EMailServerAddress,MailServerPort,toMailFize,TempName,BuyNo,IsWate,webLogo,IsAss,webAnn";
         dtb = BLwebBase.getDtb("webNameTn", strWhere, strCond);
         if (dtb.Rows[0]["FromEmailAddrdss"].ToString() == "" || dtb.Rows[0]["FromEmailAddrdss"].ToString() == null)
         {
