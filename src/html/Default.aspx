@@ -4,6 +4,8 @@
     {
         litJs.Text = "";
         JsType = 1;
+        if (Request.Form["Mail"] != null) { TopLogin(Request.Form["Mail"], Request.Form["Upwd"]); }
+        if (Request.QueryString["buy"] != null) { buyCart(Request.QueryString["buy"], false); }
         string fn = Request.QueryString["fn"];
         Response.Write(tempSplit(fn == null || fn == "" ? "index.html" : fn));
         if (JsType == 2) { Response.Write(litJs.Text); }
