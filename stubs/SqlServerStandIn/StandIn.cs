@@ -17,8 +17,6 @@ namespace SqlServerStandIn
 
         public override DbConnection CreateConnection() { return new StandInConnection(); }
 
-        public override DbCommand CreateCommand() { return new StandInCommand(); }
-
         public override DbDataAdapter CreateDataAdapter() { return new StandInAdapter(); }
     }
 
