@@ -22,7 +22,9 @@ namespace mttShopBL
         {
             try
             {
-                return clsSqlConn.SQLReturnDataSet("select " + strCond + " from " + strTable + " " + strWhere, dataTableName).Tables[0];
+                DataTable dtb = clsService.GetTable(strTable, strWhere, strCond).Tables[0];
+                dtb.TableName = dataTableName;
+                return dtb;
             }
             catch
             {
