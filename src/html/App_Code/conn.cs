@@ -798,7 +798,7 @@ public class conn : System.Web.UI.Page
                     try
                     {
                         s = Request.QueryString[strType.Substring(6, strType.Length - 6)];
-                        if (s.IndexOf("%") > -1 || s.Trim().IndexOf(" ") > -1)
+                        if (s.IndexOf("%") > -1 || s.Trim().IndexOf(" ") > -1 || s.IndexOfAny("'\"<>".ToCharArray()) > -1)
                         {
                             s = "";
                         }
