@@ -618,12 +618,12 @@ public class conn : System.Web.UI.Page
                         objClsPage.FileName = "";
                         objClsPage.intNow = pn;
                         objClsPage.PageCount = pageCount;
-                        objClsPage.strList = "&fn=" + Request.QueryString["fn"];
+                        objClsPage.strList = "&fn=" + HttpUtility.UrlEncode(Request.QueryString["fn"]);
                         string One = Request.QueryString["oneId"];
-                        if (One != null && One != "") { One = "&oneId=" + One; }
-                        if (Request.QueryString["Uid"] != null && Request.QueryString["Uid"] != "") { One = One + "&Uid=" + Request.QueryString["Uid"]; }
-                        if (Request.QueryString["seach"] != null && Request.QueryString["seach"] != "") { One = One + "&seach=" + Request.QueryString["seach"]; }
-                        if (Request.QueryString["att"] != null && Request.QueryString["att"] != "") { One = One + "&att=" + Request.QueryString["att"]; }
+                        if (One != null && One != "") { One = "&oneId=" + HttpUtility.UrlEncode(One); }
+                        if (Request.QueryString["Uid"] != null && Request.QueryString["Uid"] != "") { One = One + "&Uid=" + HttpUtility.UrlEncode(Request.QueryString["Uid"]); }
+                        if (Request.QueryString["seach"] != null && Request.QueryString["seach"] != "") { One = One + "&seach=" + HttpUtility.UrlEncode(Request.QueryString["seach"]); }
+                        if (Request.QueryString["att"] != null && Request.QueryString["att"] != "") { One = One + "&att=" + HttpUtility.UrlEncode(Request.QueryString["att"]); }
                         objClsPage.strList += One;
                         objClsPage.Suffix = "";
                         objClsPage.Type = 5;
