@@ -2,8 +2,6 @@
 <script runat="server">
     protected void Page_Load(object sender, EventArgs e)
     {
-        litJs.Text = "";
-        JsType = 1;
         if (Request.Form["Mail"] != null) { TopLogin(Request.Form["Mail"], Request.Form["Upwd"]); }
         if (Request.QueryString["buy"] != null) { buyCart(Request.QueryString["buy"], false); }
         string fn = Request.QueryString["fn"];

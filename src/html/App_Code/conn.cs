@@ -30,14 +30,14 @@ public class conn : System.Web.UI.Page
     /// <summary>
     /// 字面文本控件
     /// </summary>
-    protected static Literal litJs = new Literal();
+    protected Literal litJs = new Literal();
     /// <summary>
     /// js对话款类型
     /// 0为不显示
     /// 1为js对话框
     /// 2为html对话框
     /// </summary>
-    protected static int JsType = 1;
+    protected int JsType = 1;
 
     /// <summary>
     /// 构造函数
