@@ -1410,7 +1410,7 @@ public class conn : System.Web.UI.Page
                 ms.shopStatus = "1";
                 BLshopCart.Insert(ms);
 
-                strWhere1 = "order by Sid desc";
+                strWhere1 = "WHERE shopNo=" + newshopNo + " order by Sid desc";
 
             }
 
