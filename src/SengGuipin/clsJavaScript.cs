@@ -9,9 +9,13 @@ namespace SengGuipin
     public class clsJavaScript
     {
         /// <summary>
-        /// 当前页面
+        /// 当前页面，存于本次请求
         /// </summary>
-        public static Page page;
+        public static Page page
+        {
+            get { return (Page)HttpContext.Current.Items["clsJavaScript.page"]; }
+            set { HttpContext.Current.Items["clsJavaScript.page"] = value; }
+        }
 
         /// <summary>
         /// HTML对话框

@@ -11,9 +11,13 @@ namespace SengGuipin.image
     public class UpLoadImg
     {
         /// <summary>
-        /// 是否加水印，只对下一次 updateImg 有效
+        /// 是否加水印，只对本次请求的下一次 updateImg 有效
         /// </summary>
-        public static bool blWate;
+        public static bool blWate
+        {
+            get { return true.Equals(HttpContext.Current.Items["UpLoadImg.blWate"]); }
+            set { HttpContext.Current.Items["UpLoadImg.blWate"] = value; }
+        }
         /// <summary>
         /// 水印图片的物理路径
         /// </summary>
