@@ -298,7 +298,6 @@ public class conn : System.Web.UI.Page
         string strR = "";
         if (dtb.Rows.Count > 0)
         {
-            string strImgName = dtb.Rows[0]["imgUrl"].ToString();
             strR = "<a href=\"" + dtb.Rows[0]["LinkUrl"].ToString() + "\" target=\"_blank\"><img src=\"/" + dtb.Rows[0]["imgUrl"].ToString() + "\" /></a>";
 
         }
@@ -370,7 +369,7 @@ public class conn : System.Web.UI.Page
     /// <param name="Field">备份文件存放路径</param>
     public void BackUpData(string tableName, string Field)
     {
-        string strDate = System.DateTime.Now.ToString("yyyyMMddHHmmss").ToString() + ".bak";
+        string strDate = System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".bak";
         StringBuilder sql = new StringBuilder();
         sql.Append("backup database " + tableName + " ");
         sql.Append("to disk='" + SqlText(Field + strDate) + "'");
@@ -578,7 +577,7 @@ public class conn : System.Web.UI.Page
                             }
                         }
                     }
-                    int intCount = (Convert.ToInt32(clsCommon.CountTable("shiCount", strOne, "", sfile.Split(',')[0])));
+                    int intCount = clsCommon.CountTable("shiCount", strOne, "", sfile.Split(',')[0]);
                     clsR = "";
                     if (intCount == 0)
                     {
@@ -772,7 +771,7 @@ public class conn : System.Web.UI.Page
                 s = dtb.Rows[0]["webKey"].ToString();
                 break;
             case "webdescription":
-                s = dtb.Rows[0]["webDescription"].ToString(); ;
+                s = dtb.Rows[0]["webDescription"].ToString();
                 break;
             case "webbottom":
                 s = dtb.Rows[0]["webBottom"].ToString();
@@ -784,12 +783,11 @@ public class conn : System.Web.UI.Page
                 s = dtb.Rows[0]["webAnn"].ToString();
                 break;
             case "isqq":
-                s = dtb.Rows[0]["isqq"].ToString(); ;
+                s = dtb.Rows[0]["isqq"].ToString();
                 break;
             case "ishomepage":
                 string strUrl = System.Web.HttpContext.Current.Request.Url.AbsoluteUri;//获取当前页面地址
                 strUrl = strUrl.Split('/')[3];
-                ;
                 if (strUrl.ToLower() == "default.aspx") { s = "1"; } else { s = "0"; }
                 break;
             default:
@@ -1340,10 +1338,9 @@ public class conn : System.Web.UI.Page
     /// <param name="blMb">ture是移动端 false是pc端购买</param>
     protected void buyCart(string proId, bool blMb)
     {
-        string strProId = proId;
         string proTitle = "";
         double buyPrice = 0;
-        string strWhereProInfo = " as a left join UserPrice as b on a.UId=b.ProId WHERE a.Uid=" + SqlNumber(strProId);
+        string strWhereProInfo = " as a left join UserPrice as b on a.UId=b.ProId WHERE a.Uid=" + SqlNumber(proId);
         DataTable dtbProInfoTw = BLproInfo.getDtb("GetProTn", strWhereProInfo, "a.proTitle,a.oldPrice,b.Price");
         if (dtbProInfoTw == null) { return; }
         if (dtbProInfoTw.Rows.Count > 0)
@@ -1421,11 +1418,11 @@ public class conn : System.Web.UI.Page
         //购物车有此产品，判断
         if (cookie.CkeSession["BuyProId"] == "" || cookie.CkeSession["BuyProId"] == null)
         {
-            cookie.AddCkeSession("BuyProId", "," + strProId + ",");
+            cookie.AddCkeSession("BuyProId", "," + proId + ",");
         }
         else
         {
-            if (cookie.CkeSession["BuyProId"].IndexOf("," + strProId + ",") > -1)
+            if (cookie.CkeSession["BuyProId"].IndexOf("," + proId + ",") > -1)
             {
                 if (!blMb)
                 {
@@ -1441,12 +1438,12 @@ public class conn : System.Web.UI.Page
             }
             else
             {
-                cookie.AddCkeSession("BuyProId", cookie.CkeSession["BuyProId"] + strProId + ",");
+                cookie.AddCkeSession("BuyProId", cookie.CkeSession["BuyProId"] + proId + ",");
             }
         }
 
         Md_detailCart mdc = new Md_detailCart();
-        mdc.ProId = Convert.ToInt32(strProId);
+        mdc.ProId = Convert.ToInt32(proId);
         mdc.shopId = Convert.ToInt32(cookie.CkeSession["ShopCartId"]);
         mdc.buyPrice = buyPrice;
         mdc.ProTitle = proTitle;
