@@ -307,10 +307,10 @@ public class conn : System.Web.UI.Page
     public static string strRand()
     {
         string varTemp = "";
-        Random strRand = new Random();
+        Random random = new Random();
         for (int intTemp = 0; intTemp < 10; intTemp++)
         {
-            varTemp = varTemp + (strRand.NextDouble() * 10000).ToString("0000");
+            varTemp = varTemp + (random.NextDouble() * 10000).ToString("0000");
         }
         return varTemp;
     }
@@ -322,7 +322,7 @@ public class conn : System.Web.UI.Page
     public static string strRand(int RandCount)
     {
         string varTemp = "";
-        Random strRand = new Random();
+        Random random = new Random();
         if (RandCount < 1) { RandCount = 1; }
         string strR1 = "1";
         string strR2 = "";
@@ -331,7 +331,7 @@ public class conn : System.Web.UI.Page
             strR1 += "0";
             strR2 += "0";
         }
-        varTemp = (strRand.NextDouble() * Convert.ToInt32(strR1)).ToString(strR2);
+        varTemp = (random.NextDouble() * Convert.ToInt32(strR1)).ToString(strR2);
         return varTemp;
     }
 
@@ -365,26 +365,26 @@ public class conn : System.Web.UI.Page
     /// <summary>
     /// 数据备份
     /// </summary>
-    /// <param name="tableName">数据库名称</param>
-    /// <param name="Field">备份文件存放路径</param>
-    public void BackUpData(string tableName, string Field)
+    /// <param name="dataBaseName">数据库名称</param>
+    /// <param name="strPath">备份文件存放路径</param>
+    public void BackUpData(string dataBaseName, string strPath)
     {
         string strDate = System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".bak";
         StringBuilder sql = new StringBuilder();
-        sql.Append("backup database " + tableName + " ");
-        sql.Append("to disk='" + SqlText(Field + strDate) + "'");
+        sql.Append("backup database " + dataBaseName + " ");
+        sql.Append("to disk='" + SqlText(strPath + strDate) + "'");
         clsSqlConn.SQLNotReturn(sql.ToString());
     }
 
     /// <summary>
     /// 数据还原
     /// </summary>
-    /// <param name="tableName">数据库名称</param>
+    /// <param name="dataBaseName">数据库名称</param>
     /// <param name="File">需要还原的文件路径</param>
-    public void RestoreData(string tableName, string File)
+    public void RestoreData(string dataBaseName, string File)
     {
         StringBuilder sqlRestore = new StringBuilder();
-        sqlRestore.Append("restore database  " + tableName + "  from disk='" + SqlText(File) + "'");
+        sqlRestore.Append("restore database  " + dataBaseName + "  from disk='" + SqlText(File) + "'");
         clsSqlConn.SQLNotReturn(sqlRestore.ToString());
     }
 
@@ -497,7 +497,7 @@ public class conn : System.Web.UI.Page
             string snodb = clsSift.getAtt(strSift.ToLower(), "snodb");
             string sproatt = clsSift.getAtt(strSift.ToLower(), "sproatt");
             string mttNext = clsSift.getAtt(strSift.ToLower(), "mttnext");
-            string[] NExtFreeArr = new string[1];
+            string[] NextTempArr = new string[1];
             string strNextLabel = "";
             string strNextCoo = "";
             string key = clsCommon.strMd5("m_t_t_R_epl_ace");
@@ -505,10 +505,10 @@ public class conn : System.Web.UI.Page
             if (mttNext != "" && mttNext != null)
             {
                 strNextLabel = mttNext.Split(',')[0];
-                NExtFreeArr = clsSift.clsLable(Temp_lable, "<" + strNextLabel + " ", "</" + strNextLabel + ">");
-                for (int i = 0; i <= NExtFreeArr.Length - 2; i++)
+                NextTempArr = clsSift.clsLable(Temp_lable, "<" + strNextLabel + " ", "</" + strNextLabel + ">");
+                for (int i = 0; i <= NextTempArr.Length - 2; i++)
                 {
-                    Temp_lable = Temp_lable.Replace(NExtFreeArr[i], key + i.ToString());
+                    Temp_lable = Temp_lable.Replace(NextTempArr[i], key + i.ToString());
                 }
                 strNextCoo = mttNext.Split(',')[1];
             }
@@ -544,11 +544,11 @@ public class conn : System.Web.UI.Page
                             clsR += strTemp;
                             if (mttNext != "" && mttNext != null)
                             {
-                                for (int i = 0; i <= NExtFreeArr.Length - 2; i++)
+                                for (int i = 0; i <= NextTempArr.Length - 2; i++)
                                 {
-                                    clsR = clsR.Replace(key + i.ToString(), NExtFreeArr[i]);
+                                    clsR = clsR.Replace(key + i.ToString(), NextTempArr[i]);
                                     string strCooTemp = NextTemp(clsR, strNextLabel, dt.Rows[j][strNextCoo].ToString());
-                                    clsR = clsR.Replace(NExtFreeArr[i], strCooTemp);
+                                    clsR = clsR.Replace(NextTempArr[i], strCooTemp);
                                 }
                             }
                         }
@@ -660,7 +660,7 @@ public class conn : System.Web.UI.Page
             string sfile = clsSift.getAtt(strSift.ToLower(), "sfile");
             string mttNext = clsSift.getAtt(strSift.ToLower(), "mttnext");
             swhere = swhere.Replace(clsSift.GetStrPublic(strSift.ToLower(), "[", "]"), strCoo);
-            string[] NExtFreeArr = new string[1];
+            string[] NextTempArr = new string[1];
             string strNextLabel = "";
             string strNextCoo = "";
             string key = clsCommon.strMd5("m_t_t_R_epl_ace");
@@ -668,10 +668,10 @@ public class conn : System.Web.UI.Page
             if (mttNext != "" && mttNext != null)
             {
                 strNextLabel = mttNext.Split(',')[0];
-                NExtFreeArr = clsSift.clsLable(Temp_lable, "<" + strNextLabel + " ", "</" + strNextLabel + ">");
-                for (int i = 0; i <= NExtFreeArr.Length - 2; i++)
+                NextTempArr = clsSift.clsLable(Temp_lable, "<" + strNextLabel + " ", "</" + strNextLabel + ">");
+                for (int i = 0; i <= NextTempArr.Length - 2; i++)
                 {
-                    Temp_lable = Temp_lable.Replace(NExtFreeArr[i], key + i.ToString());
+                    Temp_lable = Temp_lable.Replace(NextTempArr[i], key + i.ToString());
                 }
                 strNextCoo = mttNext.Split(',')[1];
             }
@@ -699,11 +699,11 @@ public class conn : System.Web.UI.Page
 
                             if (mttNext != "" && mttNext != null)
                             {
-                                for (int i = 0; i <= NExtFreeArr.Length - 2; i++)
+                                for (int i = 0; i <= NextTempArr.Length - 2; i++)
                                 {
-                                    clsR = clsR.Replace(key + i.ToString(), NExtFreeArr[i]);
+                                    clsR = clsR.Replace(key + i.ToString(), NextTempArr[i]);
                                     string strCooTemp = NextTemp(clsR, strNextLabel, dt.Rows[j][strNextCoo].ToString());
-                                    clsR = clsR.Replace(NExtFreeArr[i], strCooTemp);
+                                    clsR = clsR.Replace(NextTempArr[i], strCooTemp);
                                 }
                             }
                         }
@@ -1341,13 +1341,13 @@ public class conn : System.Web.UI.Page
         string proTitle = "";
         double buyPrice = 0;
         string strWhereProInfo = " as a left join UserPrice as b on a.UId=b.ProId WHERE a.Uid=" + SqlNumber(proId);
-        DataTable dtbProInfoTw = BLproInfo.getDtb("GetProTn", strWhereProInfo, "a.proTitle,a.oldPrice,b.Price");
-        if (dtbProInfoTw == null) { return; }
-        if (dtbProInfoTw.Rows.Count > 0)
+        DataTable dtbProInfo = BLproInfo.getDtb("GetProTn", strWhereProInfo, "a.proTitle,a.oldPrice,b.Price");
+        if (dtbProInfo == null) { return; }
+        if (dtbProInfo.Rows.Count > 0)
         {
-            proTitle = dtbProInfoTw.Rows[0][0].ToString();
+            proTitle = dtbProInfo.Rows[0][0].ToString();
             buyPrice = Convert.ToDouble(cookie.CkeSession["UiBaseMemo"]);
-            buyPrice = buyPrice * Convert.ToDouble(dtbProInfoTw.Rows[0]["oldPrice"].ToString());
+            buyPrice = buyPrice * Convert.ToDouble(dtbProInfo.Rows[0]["oldPrice"].ToString());
         }
         else
         {
